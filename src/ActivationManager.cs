@@ -38,7 +38,7 @@ namespace Renrivan.Licensing
             // Signing and verifying both use UTF-8, so the activation text must match byte for
             // byte, including case and whitespace.
             var activationData = Encoding.UTF8.GetBytes(activationText);
-            var signatureData = _signatureProvider.SignData(activationData, typeof(SHA256));
+            var signatureData = _signatureProvider.SignData(activationData, typeof(SHA256Managed));
         
             return new ActivationKey(signatureData);
         }
@@ -57,7 +57,7 @@ namespace Renrivan.Licensing
             var activationData = Encoding.UTF8.GetBytes(activationText);
 
             // A wrong signature yields false rather than an exception.
-            return _signatureProvider.VerifyData(activationData, typeof(SHA256), signatureData);
+            return _signatureProvider.VerifyData(activationData, typeof(SHA256Managed), signatureData);
         }
 
         public void Dispose()
