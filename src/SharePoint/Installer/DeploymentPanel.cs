@@ -157,7 +157,7 @@ namespace Renrivan.Licensing.SharePoint.Installer {
                 // with the same file name.
                 var fileCollection = Context.Site.GetCatalog(121).RootFolder.Files;
                 var fileCreationInfo = new FileCreationInformation();
-                fileCreationInfo.Content = File.ReadAllBytes(fileName);
+                fileCreationInfo.Content = System.IO.File.ReadAllBytes(fileName);
                 fileCreationInfo.Overwrite = true;
                 fileCreationInfo.Url = file.Name;
 
