@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 
@@ -26,9 +27,9 @@ namespace Renrivan.Licensing.SharePoint.Installer
     /// </summary>
     public class ActivationClient : ClientBase<IActivationClient>, IActivationClient
     {
-        public static readonly Uri EndpointAddress = new Uri("https://licensing.vendor.example/ActivationClient.svc");
+        public static readonly Uri EndpointAddress = new Uri(ConfigurationManager.AppSettings["ActivationClient.EndpointAddress"] ?? "https://licensing.vendor.example/ActivationClient.svc");
 
-        public static readonly Uri DownloadAddress = new Uri("https://licensing.vendor.example/Download/");
+        public static readonly Uri DownloadAddress = new Uri(ConfigurationManager.AppSettings["ActivationClient.DownloadAddress"] ?? "https://licensing.vendor.example/Download/");
 
         /// <summary>
         /// Transport security means HTTPS with no client credential. The caller is not
@@ -56,7 +57,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
         {
             get
             {
-                // Builds a new endpoint from the fixed Uri on every access.
+                // Builds a new endpoint from the configured Uri on every access.
                 return new EndpointAddress(EndpointAddress);
             }
         }
