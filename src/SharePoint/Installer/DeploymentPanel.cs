@@ -168,6 +168,19 @@ namespace Renrivan.Licensing.SharePoint.Installer {
 
         private void DoInstall_RetractOld(string directory, FileData file)
         {
+            if (!Program.NoDeployment || Program.DoUninstall) {
+                _background.ReportProgress(0, string.Format("...retracting {0}.", file.Name));
+
+                // Removes the earlier upload of that name from the solution gallery, if there is one.
+                var fileQuery = Context.LoadQuery(Context.Site.GetCatalog(121).RootFolder.Files.Where(f => f.Name == file.Name));
+                Context.ExecuteQuery();
+
+                foreach (var oldFile in fileQuery) {
+                    oldFile.DeleteObject();
+                }
+
+                Context.ExecuteQuery();
+            }
         }
 
         /// <summary>
