@@ -3,7 +3,7 @@
 # Arguments go to the SharePoint stand-in, for example --no-approve.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build Renrivan.sln
+dotnet build Renrivan.slnx
 source stubs/standins.sh "$@"
 installer=src/SharePoint/Installer/bin/Debug/net48/RenrivanDeploymentToolkit.exe
 sed -i 's#https://licensing.vendor.example/#https://localhost:18443/#g' "$installer.config"

@@ -3,6 +3,6 @@
 # the WinForms tests a display).
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build Renrivan.sln
+dotnet build Renrivan.slnx
 source stubs/standins.sh
 xvfb-run -a dotnet test tests/Renrivan.Tests --no-build
