@@ -3,7 +3,6 @@
 // time with Back, Next and Cancel buttons, and draws the Wizard97 look plainly.
 using System;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace Divelements.WizardFramework

@@ -23,7 +23,7 @@ namespace Microsoft.SharePoint.Client
             Path = path;
         }
 
-        public ClientContext Context { get; private set; }
+        internal ClientContext Context { get; private set; }
 
         internal string Path { get; private set; }
 

@@ -110,16 +110,21 @@ namespace Renrivan.Tests
             }
         }
 
+        private static RequirementsPanel Check(string password)
+        {
+            var panel = new RequirementsPanel { Context = Ui.Site(password) };
+            var completed = false;
+            panel.CheckCompleted += (sender, e) => completed = true;
+            panel.DoCheck();
+            Ui.WaitFor(() => completed);
+            return panel;
+        }
+
         [Fact]
         public void RequirementsCheckPassesOnTheStandIns()
         {
-            using (var panel = new RequirementsPanel { Context = Ui.Site() })
+            using (var panel = Check("pass@word1"))
             {
-                var completed = false;
-                panel.CheckCompleted += (sender, e) => completed = true;
-                panel.DoCheck();
-                Ui.WaitFor(() => completed);
-
                 Assert.True(panel.CanProceed);
                 Assert.Equal("Connecting to activation server is possible.", Ui.Field<Label>(panel, "_onlineLabel").Text);
             }
@@ -128,13 +133,8 @@ namespace Renrivan.Tests
         [Fact]
         public void RequirementsCheckStopsAtARefusedConnection()
         {
-            using (var panel = new RequirementsPanel { Context = Ui.Site("wrong") })
+            using (var panel = Check("wrong"))
             {
-                var completed = false;
-                panel.CheckCompleted += (sender, e) => completed = true;
-                panel.DoCheck();
-                Ui.WaitFor(() => completed);
-
                 Assert.False(panel.CanProceed);
                 Assert.Equal("SharePoint Server 2010 Connection is not possible.", Ui.Field<Label>(panel, "_connectLabel").Text);
                 Assert.True(string.IsNullOrEmpty(Ui.Field<Label>(panel, "_adminLabel").Text));
