@@ -270,12 +270,12 @@ namespace Microsoft.SharePoint.Client
         {
             Context.Enqueue(new XElement("AddList", new XAttribute("Path", Path),
                 new XAttribute("Title", parameters.Title ?? ""),
-                new XAttribute("Url", parameters.Url ?? parameters.Title ?? ""),
+                new XAttribute("Url", parameters.Url),
                 new XAttribute("TemplateFeatureId", parameters.TemplateFeatureId),
                 new XAttribute("TemplateType", parameters.TemplateType),
                 new XAttribute("DocumentTemplateType", parameters.DocumentTemplateType),
                 new XAttribute("QuickLaunchOption", parameters.QuickLaunchOption)), null);
-            return new List(Context, "list:" + (parameters.Url ?? parameters.Title));
+            return new List(Context, "list:" + parameters.Url);
         }
     }
 
