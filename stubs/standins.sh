@@ -14,8 +14,8 @@ if [ ! -f "$certificate_dir/cert.pvk" ]; then
         -keyout "$certificate_dir/key.pem" -out "$certificate_dir/cert.pem" 2>/dev/null
     openssl rsa -in "$certificate_dir/key.pem" -outform PVK -pvk-none -out "$certificate_dir/cert.pvk" 2>/dev/null
     openssl x509 -in "$certificate_dir/cert.pem" -outform DER -out "$certificate_dir/cert.cer"
-    cert-sync --user "$certificate_dir/cert.pem" >/dev/null
 fi
+cert-sync --user "$certificate_dir/cert.pem" >/dev/null
 
 mkdir -p "$standins_dir/downloads"
 for name in RenrivanSolution1.wsp RenrivanSolution2.wsp RenrivanManual1.pdf RenrivanManual2.pdf; do

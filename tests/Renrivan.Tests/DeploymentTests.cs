@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -41,61 +40,28 @@ namespace Renrivan.Tests
         }
 
         /// <summary>
-        /// Stands in for the UI thread's message loop: the worker's progress and completion run here
-        /// when the test pumps, so the exception that completion throws reaches the test.
-        /// </summary>
-        private sealed class UiThread : SynchronizationContext
-        {
-            private readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                _posted.Enqueue(() => d(state));
-            }
-
-            public void RunPosted()
-            {
-                Action action;
-                while (_posted.TryDequeue(out action))
-                {
-                    action();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Runs a deployment to its end: null once SetupCompleted is raised with the bar full, else
-        /// the exception that the run threw on the UI thread.
+        /// Runs a deployment to its end through the context that Program installs: null once
+        /// SetupCompleted is raised with the bar full, else the exception that reached
+        /// Application.ThreadException.
         /// </summary>
         private Exception Deploy(LicenseData license, bool noDeployment = false, bool doUninstall = false)
         {
             Program.NoDeployment = noDeployment;
             Program.DoUninstall = doUninstall;
             var previous = SynchronizationContext.Current;
-            var uiThread = new UiThread();
+            Exception error = null;
+            ThreadExceptionEventHandler report = (sender, e) => error = e.Exception;
+            Application.ThreadException += report;
             try
             {
+                Program.ThreadExceptionContext.Install();
                 using (var panel = new DeploymentPanel { LicenseData = license, Context = Ui.Site() })
                 {
-                    SynchronizationContext.SetSynchronizationContext(uiThread);
                     var completed = false;
-                    Exception error = null;
                     panel.SetupStatusChanged += (sender, e) => _statuses.Add(panel.SetupStatus);
                     panel.SetupCompleted += (sender, e) => completed = true;
                     panel.DoDeployment();
-                    Ui.WaitFor(() =>
-                    {
-                        try
-                        {
-                            uiThread.RunPosted();
-                        }
-                        catch (Exception ex)
-                        {
-                            error = ex;
-                        }
-
-                        return completed || error != null;
-                    });
+                    Ui.WaitFor(() => completed || error != null);
 
                     var progress = Ui.Field<ProgressBar>(panel, "_progress");
                     Assert.True(error != null || progress.Value == progress.Maximum);
@@ -104,6 +70,8 @@ namespace Renrivan.Tests
             }
             finally
             {
+                Application.ThreadException -= report;
+                WindowsFormsSynchronizationContext.AutoInstall = true;
                 SynchronizationContext.SetSynchronizationContext(previous);
                 Program.NoDeployment = Program.DoUninstall = false;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
+using System.Threading;
 using System.Windows.Forms;
 
 using Net = System.Net;
@@ -34,8 +35,49 @@ namespace Renrivan.Licensing.SharePoint.Installer
             // must be set before any window is created.
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.ThreadException += Application_ThreadException;
+            ThreadExceptionContext.Install();
 
             Application.Run(new MainForm());
+        }
+
+        /// <summary>
+        /// Posts to the UI thread like WindowsFormsSynchronizationContext (sealed under Mono), and
+        /// hands what a posted callback throws, such as a worker's RunWorkerCompleted, to
+        /// ThreadException. Mono would otherwise keep it for an EndInvoke that nobody calls.
+        /// </summary>
+        internal sealed class ThreadExceptionContext : SynchronizationContext
+        {
+            private readonly WindowsFormsSynchronizationContext _ui = new WindowsFormsSynchronizationContext();
+
+            /// <summary>
+            /// Must run before any control is created; controls then keep this context instead of
+            /// installing their own.
+            /// </summary>
+            public static void Install()
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SetSynchronizationContext(new ThreadExceptionContext());
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                _ui.Post(s =>
+                {
+                    try
+                    {
+                        d(s);
+                    }
+                    catch (Exception ex)
+                    {
+                        Application.OnThreadException(ex);
+                    }
+                }, state);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                _ui.Send(d, state);
+            }
         }
 
         /// <summary>
