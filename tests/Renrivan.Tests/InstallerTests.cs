@@ -110,9 +110,9 @@ namespace Renrivan.Tests
             }
         }
 
-        private static RequirementsPanel Check(string password)
+        private static RequirementsPanel Check(ClientContext context)
         {
-            var panel = new RequirementsPanel { Context = Ui.Site(password) };
+            var panel = new RequirementsPanel { Context = context };
             var completed = false;
             panel.CheckCompleted += (sender, e) => completed = true;
             panel.DoCheck();
@@ -123,7 +123,7 @@ namespace Renrivan.Tests
         [Fact]
         public void RequirementsCheckPassesOnTheStandIns()
         {
-            using (var panel = Check("pass@word1"))
+            using (var panel = Check(Ui.Site()))
             {
                 Assert.True(panel.CanProceed);
                 Assert.Equal("Connecting to activation server is possible.", Ui.Field<Label>(panel, "_onlineLabel").Text);
@@ -133,12 +133,41 @@ namespace Renrivan.Tests
         [Fact]
         public void RequirementsCheckStopsAtARefusedConnection()
         {
-            using (var panel = Check("wrong"))
+            using (var panel = Check(Ui.Site("wrong")))
             {
                 Assert.False(panel.CanProceed);
                 Assert.Equal("SharePoint Server 2010 Connection is not possible.", Ui.Field<Label>(panel, "_connectLabel").Text);
                 Assert.True(string.IsNullOrEmpty(Ui.Field<Label>(panel, "_adminLabel").Text));
                 Assert.True(string.IsNullOrEmpty(Ui.Field<Label>(panel, "_onlineLabel").Text));
+            }
+        }
+
+        [Fact]
+        public void RequirementsCheckShowsAFailedAdminQuery()
+        {
+            // The connection check passes; the admin query then meets a 401, as when rights are lost.
+            var context = Ui.Site();
+            var requests = 0;
+            context.ExecutingWebRequest += (sender, e) =>
+            {
+                if (++requests == 2)
+                    e.WebRequestExecutor.WebRequest.Credentials = new NetworkCredential("administrator", "wrong", "CONTOSO");
+            };
+            var errorShown = false;
+            using (var timer = new Timer { Interval = 50, Enabled = true })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms)
+                        if (box.Text == "Error") { errorShown = true; box.Close(); return; }
+                };
+                using (var panel = Check(context))
+                {
+                    Assert.False(panel.CanProceed);
+                    Assert.Equal("Administrative access is not possible.", Ui.Field<Label>(panel, "_adminLabel").Text);
+                    Assert.True(errorShown);
+                    Assert.True(string.IsNullOrEmpty(Ui.Field<Label>(panel, "_onlineLabel").Text));
+                }
             }
         }
 

@@ -115,8 +115,8 @@ namespace Renrivan.Licensing.SharePoint.Installer
 
         /// <summary>
         /// Both adding and approving items are required, and either one missing fails the step.
-        /// ExecuteQuery errors are not caught here. They end the worker with CanProceed still
-        /// false.
+        /// An ExecuteQuery error fails the row and ends the worker with CanProceed still false;
+        /// Background_RunWorkerCompleted shows it.
         /// </summary>
         private bool CheckAdmin()
         {
@@ -125,7 +125,15 @@ namespace Renrivan.Licensing.SharePoint.Installer
             var solutions = Context.Site.GetCatalog(121);
             Context.Load(solutions, s => s.EffectiveBasePermissions);
             
-            Context.ExecuteQuery();
+            try
+            {
+                Context.ExecuteQuery();
+            }
+            catch
+            {
+                _background.ReportProgress(3, CheckResult.Fail("Administrative access is not possible."));
+                throw;
+            }
 
             var check = solutions.EffectiveBasePermissions.Has(PermissionKind.AddListItems)
                 && solutions.EffectiveBasePermissions.Has(PermissionKind.ApproveItems);
@@ -227,10 +235,15 @@ namespace Renrivan.Licensing.SharePoint.Installer
         }
 
         /// <summary>
-        /// Raised even when DoWork threw, so handlers should read CanProceed.
+        /// Raised even when DoWork threw, so handlers should read CanProceed. The error is shown first.
         /// </summary>
         private void Background_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                Program.DisplayError(e.Error);
+            }
+
             OnCheckCompleted(EventArgs.Empty);
         }
     }
