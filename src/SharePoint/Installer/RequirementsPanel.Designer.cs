@@ -13,7 +13,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
         private Label _adminLabel;
         private Label _onlineLabel;
         private BackgroundWorker _background;
-        private Label clientBox;
+        private Label _clientBox;
         private Label _connectBox;
         private Label _adminBox;
         private Label _onlineBox;
@@ -34,7 +34,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
             _connectLabel = new Label();
             _adminLabel = new Label();
             _onlineLabel = new Label();
-            clientBox = new Label();
+            _clientBox = new Label();
             _connectBox = new Label();
             _adminBox = new Label();
             _onlineBox = new Label();
@@ -51,7 +51,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
             _layout.Controls.Add(_connectLabel, 1, 1);
             _layout.Controls.Add(_adminLabel, 1, 2);
             _layout.Controls.Add(_onlineLabel, 1, 3);
-            _layout.Controls.Add(clientBox, 0, 0);
+            _layout.Controls.Add(_clientBox, 0, 0);
             _layout.Controls.Add(_connectBox, 0, 1);
             _layout.Controls.Add(_adminBox, 0, 2);
             _layout.Controls.Add(_onlineBox, 0, 3);
@@ -94,11 +94,11 @@ namespace Renrivan.Licensing.SharePoint.Installer
             _onlineLabel.TabIndex = 7;
             _onlineLabel.TextAlign = ContentAlignment.MiddleLeft;
 
-            clientBox.Anchor = fill;
-            clientBox.Location = new Point(3, 0);
-            clientBox.Name = "clientBox";
-            clientBox.Size = new Size(42, 51);
-            clientBox.TabIndex = 8;
+            _clientBox.Anchor = fill;
+            _clientBox.Location = new Point(3, 0);
+            _clientBox.Name = "_clientBox";
+            _clientBox.Size = new Size(42, 51);
+            _clientBox.TabIndex = 8;
 
             _connectBox.Anchor = fill;
             _connectBox.Location = new Point(3, 51);

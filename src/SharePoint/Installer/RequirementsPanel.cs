@@ -67,7 +67,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
         /// </summary>
         public void DoCheck()
         {
-            clientBox.Image = null;
+            _clientBox.Image = null;
             _clientLabel.Text = null;
             _connectBox.Image = null;
             _connectLabel.Text = null;
@@ -226,7 +226,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
 
             switch (index)
             {
-                case 1: clientBox.Image = state.Icon; _clientLabel.Text= state.Message; break;
+                case 1: _clientBox.Image = state.Icon; _clientLabel.Text = state.Message; break;
                 case 2: _connectBox.Image = state.Icon; _connectLabel.Text = state.Message; break;
                 case 3: _adminBox.Image = state.Icon; _adminLabel.Text = state.Message; break;
                 case 4: _onlineBox.Image = state.Icon; _onlineLabel.Text = state.Message; break;
