@@ -57,19 +57,19 @@ namespace Renrivan.Licensing.SharePoint.Installer
 
             // Credentials go on whichever proxy was chosen, including the system proxy.
             var user = _userNameText.Text ?? "";
-            var p = _passwordText.Text ?? "";
+            var password = _passwordText.Text ?? "";
 
-            if (!String.IsNullOrEmpty(user) || !String.IsNullOrEmpty(p))
+            if (!String.IsNullOrEmpty(user) || !String.IsNullOrEmpty(password))
             {
                 if (user.IndexOf('\\') != -1)
                 {
                     var domain = user.Remove(user.IndexOf('\\'));
                     user = user.Remove(0, domain.Length + 1);
-                    WebRequest.DefaultWebProxy.Credentials = new NetworkCredential(user, p, domain);
+                    WebRequest.DefaultWebProxy.Credentials = new NetworkCredential(user, password, domain);
                 }
                 else
                 {
-                    WebRequest.DefaultWebProxy.Credentials = new NetworkCredential(user, p);
+                    WebRequest.DefaultWebProxy.Credentials = new NetworkCredential(user, password);
                 }
             }
             else

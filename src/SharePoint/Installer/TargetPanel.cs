@@ -45,25 +45,25 @@ namespace Renrivan.Licensing.SharePoint.Installer
                 Context = new ClientContext(_addressText.Text);
                 
                 var user = _userNameText.Text ?? "";
-                var p = _passwordText.Text ?? "";
+                var password = _passwordText.Text ?? "";
 
                 // Forms login takes the fields as they stand, even when both are empty.
                 if (_useForms.Checked)
                 {
                     Context.AuthenticationMode = ClientAuthenticationMode.FormsAuthentication;
-                    Context.FormsAuthenticationLoginInfo = new FormsAuthenticationLoginInfo(user, p);
+                    Context.FormsAuthenticationLoginInfo = new FormsAuthenticationLoginInfo(user, password);
                 }
-                else if (!String.IsNullOrEmpty(user) || !String.IsNullOrEmpty(p))
+                else if (!String.IsNullOrEmpty(user) || !String.IsNullOrEmpty(password))
                 {
                     if (user.IndexOf('\\') != -1)
                     {
                         var domain = user.Remove(user.IndexOf('\\'));
                         user = user.Remove(0, domain.Length + 1);
-                        Context.Credentials = new NetworkCredential(user, p, domain);
+                        Context.Credentials = new NetworkCredential(user, password, domain);
                     }
                     else
                     {
-                        Context.Credentials = new NetworkCredential(user, p);
+                        Context.Credentials = new NetworkCredential(user, password);
                     }
                 }
                 else
