@@ -64,13 +64,12 @@ namespace Renrivan.Licensing.SharePoint.Installer {
                 _background.ReportProgress(1);
             }
 
-            ClientContext context = Context;
             FolderCollection folders = Context.Site.RootWeb.Folders;
 
             // The manuals go into the root web's RenrivanManuals folder. If it is absent, a
             // document library with that URL is created and its root folder is used.
-            var folderQuery = context.LoadQuery(folders.Where(f => f.Name == "RenrivanManuals"));
-            context.ExecuteQuery();
+            var folderQuery = Context.LoadQuery(folders.Where(f => f.Name == "RenrivanManuals"));
+            Context.ExecuteQuery();
 
             Folder foundFolder = null;
             if (folderQuery.Count() == 0)
@@ -86,8 +85,8 @@ namespace Renrivan.Licensing.SharePoint.Installer {
 
                 var listCreated = Context.Site.RootWeb.Lists.Add(listCreationInfo);
                 foundFolder = listCreated.RootFolder;
-                context.Load(foundFolder);
-                context.ExecuteQuery();
+                Context.Load(foundFolder);
+                Context.ExecuteQuery();
             }
             else
             {

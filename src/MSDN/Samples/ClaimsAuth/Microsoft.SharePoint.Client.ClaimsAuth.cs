@@ -60,10 +60,8 @@ namespace MSDN.Samples.ClaimsAuth
         /// <returns>ClientContext that can be used for further CSOM operations</returns>
         public static ClientContext GetAuthenticatedContext(string targetSiteUrl, int popUpWidth, int popUpHeight)
         {
-            // Get claims login cookies
-            CookieCollection cookies = null;
-            // A width or height of 0 leaves the dialog at its default size.
-            cookies = GetAuthenticatedCookies(targetSiteUrl, popUpWidth, popUpHeight);
+            // Get claims login cookies. A width or height of 0 leaves the dialog at its default size.
+            CookieCollection cookies = GetAuthenticatedCookies(targetSiteUrl, popUpWidth, popUpHeight);
 
             // session was cancelled or cookies fetch failed, return null
             if (cookies == null) { return null; }
