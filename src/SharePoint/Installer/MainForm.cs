@@ -6,7 +6,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
     using System.Windows.Forms;
     using System.Reflection;
 
-    #endregion Using Direcives
+    #endregion Using Directives
 
     /// <summary>
     /// Represents the main form of the installer program.

@@ -84,7 +84,7 @@ namespace Renrivan.Licensing.SharePoint.Installer
         /// Shows the error and overwrites Error.txt under local application data. The finally exits
         /// the application even if writing the file fails.
         /// </summary>
-        private static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+        private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
             DisplayError(e.Exception);
 
