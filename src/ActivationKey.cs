@@ -40,14 +40,14 @@ namespace Renrivan.Licensing {
 
             // Each group accepts one or two hex digits in either case. An empty or non-hex group
             // throws, and a value over FF overflows.
-            string[] bytes = value.Split(':');
+            string[] groups = value.Split(':');
 
-            byte[] bits = new byte[bytes.Length];
-            for (int i = 0; i < bytes.Length; i++) {
-                bits[i] = Byte.Parse(bytes[i], NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            byte[] signature = new byte[groups.Length];
+            for (int i = 0; i < groups.Length; i++) {
+                signature[i] = Byte.Parse(groups[i], NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             }
 
-            return new ActivationKey(bits);
+            return new ActivationKey(signature);
         }
         #endregion
 
