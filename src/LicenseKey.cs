@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Security.Cryptography;
-using System.ServiceModel;
 
 namespace Renrivan.Licensing
 {

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Microsoft.SharePoint.Client;
 using Renrivan.SharePoint.Licensing;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 
 namespace Renrivan.Licensing.SharePoint.Installer {
     public partial class DeploymentPanel : UserControl {
